@@ -4,6 +4,7 @@ using System.IO;
 namespace PeltaLix {
   public class CookieJarLoader {
     private const char k_endl = '\n';
+    private const char k_itemMark = '%';
     private const int k_bufferLength = 1024;
 
     private int k_invalidId = -1;
@@ -19,6 +20,43 @@ namespace PeltaLix {
       m_currentId = k_invalidId;
       m_stringBuilder = new System.Text.StringBuilder(k_bufferLength);
       m_stringWriter = new StringWriter(m_stringBuilder);
+    }
+
+    public void Load() {
+      bool lineStart = true, lineEnd, itemStart = true;
+      int length, id;
+      while ((length = m_reader.Read(out lineEnd)) >= 0) {
+        if (lineStart && lineEnd && ParseItemMark(length, out id)) {
+          EndItem();
+          m_currentId = id;
+          itemStart = true;
+        } else {
+          if (lineStart && !itemStart) m_stringWriter.Write(k_endl);
+          m_stringWriter.Write(m_buffer, 0, length);
+          itemStart = false;
+        }
+        lineStart = lineEnd;
+      }
+      EndItem();
+    }
+
+    // A line of '%' and an optional decimal id, with spaces around the id, starts an item.
+    private bool ParseItemMark(int length, out int id) {
+      id = k_invalidId;
+      if (length == 0 || m_buffer[0] != k_itemMark) return false;
+
+      int i = 1;
+      while (i < length && MelnoliaString.BasicLatinHelper.IsSpace(m_buffer[i])) ++i;
+      int idStart = i, number = 0;
+      while (i < length && m_buffer[i] >= '0' && m_buffer[i] <= '9') number = number * 10 + (m_buffer[i++] - '0');
+      if (i > idStart) id = number;
+      while (i < length && MelnoliaString.BasicLatinHelper.IsSpace(m_buffer[i])) ++i;
+      return i == length;
+    }
+
+    private void EndItem() {
+      if (m_currentId == k_invalidId) WarnIdNotPresent();
+      FinishItem();
     }
 
     private void FinishItem() {
