@@ -18,7 +18,7 @@ public static class Program {
     try {
       LoadDictionary(args[0]);
     } catch (Exception ex) {
-      if (!(ex is BadDataException || ex is EndOfStreamException || ex is IOException)) throw;
+      if (!(ex is BadDataException || ex is IOException)) throw;
       Console.Error.WriteLine("{0}: {1}", args[0], ex.Message);
       return 1;
     }

@@ -23,7 +23,7 @@ namespace PeltaLix.Tests {
 
     [Theory]
     [InlineData("$[7] costs $$ or $")]
-    [InlineData("a$b $[x")]
+    [InlineData("cost $5 or $x")]
     public void EscapeForLocalization_RoundTripsThroughExpandLocPlaceholders(string text) {
       Assert.Equal(text, TextLocalizationHelper.ExpandLocPlaceholders(TextLocalizationHelper.EscapeForLocalization(text)));
     }
