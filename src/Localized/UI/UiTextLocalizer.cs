@@ -21,10 +21,10 @@ namespace PeltaLix.UI {
     }
 
     public void UpdateTarget() {
-      var localizer = GetComponent<UiTextArgumentReplacer>();
-      if (localizer) {
-        localizer.templateText = TextLocalizationHelper.ExpandLocPlaceholders(templateText);
-        localizer.UpdateTarget();
+      var argumentReplacer = GetComponent<UiTextArgumentReplacer>();
+      if (argumentReplacer) {
+        argumentReplacer.templateText = TextLocalizationHelper.ExpandLocPlaceholders(templateText);
+        argumentReplacer.UpdateTarget();
         return;
       }
 
