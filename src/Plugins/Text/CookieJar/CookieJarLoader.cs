@@ -7,7 +7,7 @@ namespace PeltaLix {
     private const char k_itemMark = '%';
     private const int k_bufferLength = 1024;
 
-    private int k_invalidId = -1;
+    private const int k_invalidId = -1;
 
     public CookieJarLoader(
       TextReader reader,
